@@ -1,0 +1,16 @@
+using System.ServiceModel;
+
+namespace KactusDiscovery
+{
+    public class ServiceWrapper<T>
+    {
+        public T Channel { get; private set; }
+
+        // valueA: host del servidor de aplicaciones; valueB: su puerto
+        public ServiceWrapper(string valueA, string valueB)
+        {
+            var direccion = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+            Channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), direccion).CreateChannel();
+        }
+    }
+}
