@@ -19,7 +19,7 @@ namespace KPeCerecServer
         public static ServiceHost AbrirHost(int puerto)
         {
             var host = new ServiceHost(typeof(KPeCerecServicio));
-            host.AddServiceEndpoint(typeof(IKPeCerecWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/IKPeCerecWCF");
+            host.AddServiceEndpoint(typeof(IKPeCerecWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/IKPeCerecWCF");
             host.Open();
             return host;
         }

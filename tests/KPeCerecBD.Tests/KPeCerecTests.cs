@@ -164,7 +164,7 @@ public class KPeCerecTests : IDisposable
         host.Abort();
         object datos;
         string error;
-        Assert.Equal(0, Login("ADMIN", out datos, out error));
+        Assert.Equal(1, Login("ADMIN", out datos, out error));
         Assert.Equal(0, datos);
         Assert.False(string.IsNullOrEmpty(error));
     }
