@@ -9,7 +9,7 @@ namespace KPeCerecBD
     ]
     public interface IKPeCerec
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string servidor, string puerto);
         int ProgramLogin(
             object p_data_in,
             out object p_data_out,
