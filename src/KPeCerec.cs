@@ -67,7 +67,7 @@ ClassInterface(ClassInterfaceType.AutoDual)
             if (Params is DBNull)
                 Params = "";
             object[] _params;
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 _params = Params as object[];
             }
@@ -272,9 +272,8 @@ ClassInterface(ClassInterfaceType.AutoDual)
             try
             {
                 g_data_in = p_data_in;
-                object[] p_data_inb = (object[])p_data_in;
                 object[] temp;
-                int result = com.ProgramLogin(p_data_inb, out temp, out p_txtError);
+                int result = com.ProgramLogin((object[])p_data_in, out temp, out p_txtError);
 
                 p_data_out = temp;
                 return result;
@@ -422,8 +421,7 @@ ClassInterface(ClassInterfaceType.AutoDual)
             try
             {
                 object[] _pDataIN = (object[])pDataIN;
-                int result = com.GenerarRMT(_pDataIN);
-                return result;
+                return com.GenerarRMT(_pDataIN);
             }
             catch (FaultException e)
             {
