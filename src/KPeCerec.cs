@@ -59,7 +59,7 @@ ClassInterface(ClassInterfaceType.AutoDual)
             }
         }
 
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string MensajeInactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData)
         {
             if (CommandText == null)
@@ -137,7 +137,7 @@ ClassInterface(ClassInterfaceType.AutoDual)
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -163,7 +163,7 @@ ClassInterface(ClassInterfaceType.AutoDual)
             }
             catch (TimeoutException e)
             {
-				throw new COMException(e.GetType().FullName + Message);
+				throw new COMException(e.GetType().FullName + MensajeInactividad);
 			}
 			catch (Exception e)
 			{
@@ -188,7 +188,7 @@ ClassInterface(ClassInterfaceType.AutoDual)
 			}
 			catch (TimeoutException e)
 			{
-				throw new COMException(e.GetType().FullName + Message);
+				throw new COMException(e.GetType().FullName + MensajeInactividad);
 			}
 			catch (Exception e)
 			{
@@ -215,7 +215,7 @@ ClassInterface(ClassInterfaceType.AutoDual)
 			}
 			catch (TimeoutException e)
 			{
-				throw new COMException(e.GetType().FullName + Message);
+				throw new COMException(e.GetType().FullName + MensajeInactividad);
 			}
 			catch (Exception e)
 			{
@@ -240,7 +240,7 @@ ClassInterface(ClassInterfaceType.AutoDual)
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -328,11 +328,11 @@ ClassInterface(ClassInterfaceType.AutoDual)
             }
             catch (CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + MensajeInactividad);
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -353,11 +353,11 @@ ClassInterface(ClassInterfaceType.AutoDual)
             }
             catch (CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -377,11 +377,11 @@ ClassInterface(ClassInterfaceType.AutoDual)
             }
             catch (CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -404,11 +404,11 @@ ClassInterface(ClassInterfaceType.AutoDual)
             }
             catch (CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -429,11 +429,11 @@ ClassInterface(ClassInterfaceType.AutoDual)
             }
             catch (CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e)
             {
@@ -454,11 +454,11 @@ ClassInterface(ClassInterfaceType.AutoDual)
             }
             catch (CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e)
             {
